@@ -48,10 +48,8 @@ namespace SELLAVEX.Acc.Core.Api
 
         public IAccApi Initialize(string url)
         {
-            // The exception's parameter name is the url value itself, so on null or empty it is
-            // null or empty.
             if (string.IsNullOrEmpty(url))
-                throw new ArgumentNullException(url);
+                throw new ArgumentNullException(nameof(url));
 
             // Trimming the trailing slash keeps "base/" plus "/api/..." from giving a double
             // slash.
@@ -105,9 +103,8 @@ namespace SELLAVEX.Acc.Core.Api
             // runs next on it.
             var response = await Client.ExecuteTaskAsync<T>(request);
 
-            // A null ContentType (for example, no response at all) throws here before the
-            // transport error check in HandleResponse is reached.
-            if (response.ContentType.ToUpperInvariant().Contains("APPLICATION/JSON"))
+            // A transport error (no response, so no ContentType) goes to HandleResponse, which throws.
+            if (response.ErrorException != null || (response.ContentType ?? string.Empty).ToUpperInvariant().Contains("APPLICATION/JSON"))
             {
                 var result = await HandleResponse(response, request, isSecondTry);
                 return result;
