@@ -1,7 +1,10 @@
 using System;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading.Tasks;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
 using Newtonsoft.Json;
 using SELLAVEX.Acc.Core.Api;
 using SELLAVEX.Acc.Core.Api.Models;
@@ -78,6 +81,21 @@ namespace SELLAVEX.Tests
             var error = Assert.Single(response.Errors);
             Assert.Equal("warning", error.Code);
             Assert.Equal("Collection NOPE not found.", error.Message);
+        }
+
+        [Fact]
+        public async Task A_failed_json_reply_without_a_message_still_has_an_error()
+        {
+            var app = WebApplication.Create();
+            app.Urls.Add("http://127.0.0.1:0");
+            app.MapGet("/api/v1/accraces", () => Results.Json(new { error = "database down" }, statusCode: 500));
+            await app.StartAsync();
+
+            var response = await new AccApi().Initialize(app.Urls.First()).GetRaces();
+            await app.StopAsync();
+
+            Assert.Equal("InternalServerError", Assert.Single(response.Errors).Code);
+            Assert.Equal("{\"error\":\"database down\"}", response.ErrorString);
         }
 
         [Fact]

@@ -157,8 +157,7 @@ namespace SELLAVEX.Acc.Core.Api
                 }
                 else
                 {
-                    // A non-OK status with no parsable "message" gives an empty error list, so
-                    // HasErrors is false even though the call failed.
+                    // A non-OK status with no parsable "message" gives one error naming the status.
                     var errors = GetErrorsFromResponse(response);
                     var param = request.Parameters.FirstOrDefault(x => x.Type == ParameterType.RequestBody);
                     var requestBody = param == null ? string.Empty : param.Value == null ? string.Empty : param.Value.ToString();
@@ -237,7 +236,7 @@ namespace SELLAVEX.Acc.Core.Api
 
         /// <summary>
         /// Reads the top-level "message" field of a JSON error body. Invalid JSON or a body without
-        /// that field yields an empty list.
+        /// that field yields an empty list for status 200, and one error naming the status otherwise.
         /// </summary>
         protected List<AccError> GetErrorsFromResponse(IRestResponse restResponse)
         {
@@ -249,12 +248,12 @@ namespace SELLAVEX.Acc.Core.Api
                 try
                 {
                     // JObject.Parse also throws JsonReaderException when the body is a JSON array,
-                    // so an array body yields no errors.
+                    // so an array body is read as one without a message.
                     parsedBody = JObject.Parse(restResponse.Content);
                 }
                 catch (JsonReaderException)
                 {
-                    return errors;
+                    parsedBody = new JObject();
                 }
 
                 if (parsedBody["message"] != null)
@@ -270,6 +269,8 @@ namespace SELLAVEX.Acc.Core.Api
                     return errors;
                 }
             }
+            if (restResponse.StatusCode != System.Net.HttpStatusCode.OK)
+                errors.Add(new AccError() { Code = restResponse.StatusCode.ToString(), Message = $"The request failed with status {(int)restResponse.StatusCode}: See Error String for the content of the response." });
             return errors;
         }
 
