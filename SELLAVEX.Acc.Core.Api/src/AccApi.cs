@@ -258,8 +258,6 @@ namespace SELLAVEX.Acc.Core.Api
 
                 if (parsedBody["message"] != null)
                 {
-                    var checkMessage = (string)parsedBody["message"];
-                    var code = restResponse.StatusCode.ToString();
                     errors.Add(new AccError()
                     {
                         Code = "warning",
